@@ -15,7 +15,9 @@ got() { for _ in $(seq 15); do [ -e "$dir/$1.exe.args" ] && { cat "$dir/$1.exe.a
 check() {
   if [ "$2" = "$3" ]; then pass=$((pass + 1)); else fail=$((fail + 1)); echo "FAIL $1: expected [$3], got [$2]"; fi
 }
-run() { setup "${@:2}"; (cd "$dir" && mono AppUpdater.exe $1); rc=$?; }
+# Runs the launcher in $dir with the given arguments.
+start() { (cd "$dir" && mono AppUpdater.exe "$@"); }
+run() { setup "${@:2}"; start $1; rc=$?; }
 
 run "" AlsaTra ZenrarenUpdater
 check "no argument starts both" "$rc|$(got ZenrarenUpdater)|$(got AlsaTra)" "0||"
@@ -28,14 +30,14 @@ check "any other argument passes nothing" "$(got AlsaTra)" ""
 run "i" AlsaTra ZenrarenUpdater
 check "I starts nothing" "$rc|$(got ZenrarenUpdater)|$(got AlsaTra)" "0|none|none"
 
-setup AlsaTra; echo xp > "$dir/$xp"; echo old > "$dir/$lib"; (cd "$dir" && mono AppUpdater.exe)
+setup AlsaTra; echo xp > "$dir/$xp"; echo old > "$dir/$lib"; start
 check "the XP library replaces the other" "$(got AlsaTra)|$(cat "$dir/$lib")|$(ls "$dir" | grep -c XP)" "|xp|0"
-setup AlsaTra; echo old > "$dir/$lib"; (cd "$dir" && mono AppUpdater.exe)
+setup AlsaTra; echo old > "$dir/$lib"; start
 check "with no XP file the library stays" "$(got AlsaTra)|$(cat "$dir/$lib")" "|old"
 
 run "" AlsaTra
 check "no updater, the main program starts" "$(got ZenrarenUpdater)|$(got AlsaTra)" "none|"
-setup; out=$(cd "$dir" && mono AppUpdater.exe 2>&1)
+setup; out=$(start 2>&1)
 check "with neither program it exits quietly" "$?|$out" "0|"
 
 setup AlsaTra; echo xp > "$dir/$xp"; mkdir "$dir/$lib"
