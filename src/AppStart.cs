@@ -149,8 +149,7 @@ namespace AlsaTra.AppUpdater
                 var os = Environment.OSVersion;
                 // Major version 6 is Vista, so Vista as well as Windows 7 and later count as true
                 // despite the property name. Only older NT builds get the XP library.
-                bool win7 = os.Platform == PlatformID.Win32NT && os.Version.Major >= 6;
-                return win7;
+                return os.Platform == PlatformID.Win32NT && os.Version.Major >= 6;
             }
         }
     }
