@@ -130,9 +130,9 @@ namespace AlsaTra.AppUpdater
                 
 
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show(ex1.Message,"错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show(ex.Message,"错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
