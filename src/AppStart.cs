@@ -57,7 +57,7 @@ namespace AlsaTra.AppUpdater
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.Message);
             }
             finally
             {
@@ -132,7 +132,7 @@ namespace AlsaTra.AppUpdater
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show(ex.Message,"错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message,"错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
